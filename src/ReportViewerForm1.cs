@@ -140,7 +140,7 @@ namespace PrintApp
 
         public PrintMessage ProcessMessage(JObject data)
         {
-            PrintMessage msg = data.Value<PrintMessage>();
+            PrintMessage msg = data.ToObject<PrintMessage>();
 
             return msg;
 

@@ -1,0 +1,16 @@
+namespace PrintApp
+{
+    /// <summary>
+    /// The temporary slip: SlipPrintPage's parameters, data source and lines under the temporary
+    /// slip's title.
+    /// </summary>
+    public class SlipTempPrint : SlipPrintPage
+    {
+        public static new SlipText slptxt;
+
+        public SlipTempPrint() : base(slptxt, slptxt.TempSlipTitle)
+        {
+            this.Name = "SlipTempPrint";
+        }
+    }
+}
