@@ -25,19 +25,21 @@ namespace PrintApp
                 try
                 {
                     // The service returns a single object, so wrapping it in brackets lets it
-                    // deserialize as a one-item list for the report data source.
-                    json = "[" + wc.DownloadString(ConfigurationManager.AppSettings["PayOutPrint"] + Amount + "/" + Token + "/" + TerminalId + "/" + Username + "/" + CurrencyId + "/" + LangId + "/" + CurrencyCode + "/" + ParentBranchId + "/" + TimeZone + "/" + CustomerId) + "]";
+                    // deserialize as a one-item list for the report data source. The text values
+                    // are escaped so that a '/', '?', '#' or space stays inside its path segment.
+                    json = "[" + wc.DownloadString(ConfigurationManager.AppSettings["PayOutPrint"] + Uri.EscapeDataString(Amount) + "/" + Uri.EscapeDataString(Token) + "/" + Uri.EscapeDataString(TerminalId) + "/" + Uri.EscapeDataString(Username) + "/" + Uri.EscapeDataString(CurrencyId) + "/" + LangId + "/" + Uri.EscapeDataString(CurrencyCode) + "/" + Uri.EscapeDataString(ParentBranchId) + "/" + TimeZone + "/" + CustomerId) + "]";
                 }
                 catch (Exception ex)
                 {
-                    // Retries once a second with no limit, blocking the calling thread until a
-                    // request succeeds.
+                    // Retries once a second until a request succeeds, and throws the tenth
+                    // retry's error.
                     bool isTry = true;
+                    int tries = 0;
                     while (isTry)
                     {
                         try
                         {
-                            json = "[" + wc.DownloadString(ConfigurationManager.AppSettings["PayOutPrint"] + Amount + "/" + Token + "/" + TerminalId + "/" + Username + "/" + CurrencyId + "/" + LangId + "/" + CurrencyCode + "/" + ParentBranchId + "/" + TimeZone + "/" + CustomerId) + "]";
+                            json = "[" + wc.DownloadString(ConfigurationManager.AppSettings["PayOutPrint"] + Uri.EscapeDataString(Amount) + "/" + Uri.EscapeDataString(Token) + "/" + Uri.EscapeDataString(TerminalId) + "/" + Uri.EscapeDataString(Username) + "/" + Uri.EscapeDataString(CurrencyId) + "/" + LangId + "/" + Uri.EscapeDataString(CurrencyCode) + "/" + Uri.EscapeDataString(ParentBranchId) + "/" + TimeZone + "/" + CustomerId) + "]";
                             // Always true after a successful call because of the added brackets,
                             // so any completed download ends the loop.
                             if (json != "")
@@ -45,6 +47,8 @@ namespace PrintApp
                         }
                         catch (Exception ex1)
                         {
+                            if (++tries == 10)
+                                throw;
                         }
                         Thread.Sleep(1000);
                     }

@@ -105,7 +105,7 @@ namespace PrintApp
         }
         /// <summary>
         /// Reads one message in native-messaging framing: a 4-byte length in machine byte order
-        /// (little-endian on Windows), then that many characters of JSON.
+        /// (little-endian on Windows), then that many bytes of UTF-8 JSON.
         /// </summary>
         public JObject ReadChromeApp()
         {
@@ -114,25 +114,17 @@ namespace PrintApp
 
             int length = 0;
             byte[] bytes = new byte[4];
-            // The single Read call assumes all four length bytes arrive together. No check is made
-            // on the count it returns.
-            inStream.Read(bytes, 0, 4);
+            // The length and the message may each arrive over several reads, so each read goes on
+            // where the last one ended, until the part is whole or the input ends.
+            for (int read = 0, count = 1; read < 4 && count > 0; read += count)
+                count = inStream.Read(bytes, read, 4 - read);
             length = System.BitConverter.ToInt32(bytes, 0);
-            // The length counts bytes, but the buffer counts chars. With UTF-8 multi-byte text,
-            // fewer chars fill the buffer and the tail stays as '\0'.
-            char[] buffer = new char[length];
-            // Disposing the StreamReader also closes standard input. The Peek loop reads until the
-            // end of the stream, so each later call starts on a closed stream.
-            using (System.IO.StreamReader sr = new System.IO.StreamReader(inStream))
-            {
-                while (sr.Peek() >= 0)
-                {
-                    // Every Read writes from the start of the buffer, so only the last chunk read
-                    // is kept at the front.
-                    sr.Read(buffer, 0, buffer.Length);
-                }
-            }
-            return JsonConvert.DeserializeObject<JObject>(new string(buffer));
+            // The length counts bytes of UTF-8 text. Only this message is read, and standard input
+            // stays open for the next one.
+            byte[] buffer = new byte[length];
+            for (int read = 0, count = 1; read < length && count > 0; read += count)
+                count = inStream.Read(buffer, read, length - read);
+            return JsonConvert.DeserializeObject<JObject>(Encoding.UTF8.GetString(buffer));
 
         }
 
@@ -277,13 +269,13 @@ namespace PrintApp
                 client.Encoding= System.Text.Encoding.UTF8;
                 try
                 {
-                    // If the download fails, resltstr stays empty. Deserializing an empty string
-                    // gives null, so the reports get a null SlipText.
+                    // A failed download throws its own error rather than leaving the reports a
+                    // null SlipText.
                     resltstr = client.DownloadString(ConfigurationManager.AppSettings["SlipTextUrl"]);
                 }
                 catch (Exception exc)
                 {
-
+                    throw;
                 }
 
                 SlipText cs = JsonConvert.DeserializeObject<SlipText>(resltstr);
@@ -392,9 +384,9 @@ namespace PrintApp
                 }
                 catch(Exception exc)
                 {
-                    // After the first download fails, this retries once a second with no limit
-                    // until a non-empty response arrives. Printing blocks until the service
-                    // answers.
+                    // After the first download fails, this retries once a second until a non-empty
+                    // response arrives, and throws the tenth retry's error.
+                    int tries = 0;
                     while (true)
                     {
                         try
@@ -405,14 +397,16 @@ namespace PrintApp
                         }
                         catch(Exception exc1)
                         {
-
+                            if (++tries == 10)
+                                throw;
                         }
                         Thread.Sleep(1000);
                     }
                     
                 }
 
-                List <SlipDetail> tmp= JsonConvert.DeserializeObject<List<SlipDetail>>(resltstr);
+                // An empty body deserializes to null and is taken as a slip with no lines.
+                List <SlipDetail> tmp= JsonConvert.DeserializeObject<List<SlipDetail>>(resltstr) ?? new List<SlipDetail>();
                 // The second OrderBy replaces the first instead of adding to it. Because OrderBy
                 // is a stable sort, the rows end up ordered by EventDate, with EventTime as the
                 // tie-breaker.

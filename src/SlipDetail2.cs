@@ -53,16 +53,16 @@ namespace PrintApp
                 try
                 {
                     // This uses the same URL scheme as GetSlipDetails but makes one attempt with
-                    // no retry. On failure resltstr stays empty, the deserialized list is null,
-                    // and the Where call throws.
+                    // no retry. A failure throws its own error.
                     resltstr = client.DownloadString(ConfigurationManager.AppSettings["SlipDetailUrl"] + LangId.ToString() + "/" + SlipId.ToString() + "/" + TimeZone.ToString());
                 }
                 catch (Exception exc)
                 {
-
+                    throw;
                 }
 
-                List<SlipDetail2> tmp = JsonConvert.DeserializeObject<List<SlipDetail2>>(resltstr);
+                // An empty body deserializes to null and is taken as a slip with no lines.
+                List<SlipDetail2> tmp = JsonConvert.DeserializeObject<List<SlipDetail2>>(resltstr) ?? new List<SlipDetail2>();
                 // Keeps only the lines whose MatchCode matches exactly. The order is by EventDate,
                 // then EventTime, because the last OrderBy becomes the primary key and the sort is
                 // stable.

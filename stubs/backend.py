@@ -19,7 +19,7 @@ TICKETS = itertools.count(int(time.time()))
 def slip_lines(lang_id, slip_id, time_zone):
     """The slip's lines with their UTC event time moved by time_zone hours."""
     lines = []
-    for line in DATA["Slips"].get(slip_id, []):
+    for line in DATA["Slips"][slip_id]:
         when = datetime.fromisoformat(line["EventDate"]) + timedelta(hours=int(time_zone))
         lines.append(dict(line, SlipId=int(slip_id), EventDate=when.isoformat(),
                           EventDay=when.strftime("%a"), EventTime=when.strftime("%H:%M")))

@@ -2,8 +2,10 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using PrintApp;
 using Xunit;
@@ -19,32 +21,37 @@ namespace Tests
         static readonly string PdfFolder = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF");
 
         /// <summary>
-        /// Runs print and returns the text of the PDF that cups-pdf writes for it.
+        /// Runs print and returns the text of the count PDFs that cups-pdf writes for it.
         /// </summary>
-        static string Printed(Action print)
+        static string Printed(Action print, int count = 1)
         {
             if (Directory.Exists(PdfFolder))
                 Directory.Delete(PdfFolder, true);
             print();
             for (int i = 0; i < 120; i++, Thread.Sleep(500))
             {
-                string pdf = Directory.Exists(PdfFolder) ? Directory.GetFiles(PdfFolder, "*.pdf").FirstOrDefault() : null;
-                if (pdf == null)
+                string[] pdfs = Directory.Exists(PdfFolder) ? Directory.GetFiles(PdfFolder, "*.pdf") : new string[0];
+                if (pdfs.Length < count)
                     continue;
-                var pdftotext = Process.Start(new ProcessStartInfo("pdftotext", "-layout \"" + pdf + "\" -") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
-                string text = pdftotext.StandardOutput.ReadToEnd();
-                pdftotext.WaitForExit();
-                if (pdftotext.ExitCode == 0 && text.Trim() != "")
-                    return text;
+                string[] texts = pdfs.Select(pdf =>
+                {
+                    var pdftotext = Process.Start(new ProcessStartInfo("pdftotext", "-layout \"" + pdf + "\" -") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+                    string text = pdftotext.StandardOutput.ReadToEnd();
+                    pdftotext.WaitForExit();
+                    return pdftotext.ExitCode == 0 ? text.Trim() : "";
+                }).ToArray();
+                if (texts.All(text => text != ""))
+                    return string.Join("\n", texts);
             }
             throw new TimeoutException("No PDF was printed");
         }
 
         /// <summary>
-        /// Starts PrintApp.exe as Chrome does, with the framed message on its standard input, and
-        /// ends it once the PDF is printed, since its window stays open.
+        /// Starts PrintApp.exe as Chrome does, with the framed messages on its standard input, which
+        /// stays open, and ends it once the PDFs are printed. The input arrives in three parts, split
+        /// inside the first length and the first message.
         /// </summary>
-        static string PrintedByPrintApp(string message)
+        static string PrintedByPrintApp(params string[] messages)
         {
             Process printApp = null;
             try
@@ -52,11 +59,14 @@ namespace Tests
                 return Printed(() =>
                 {
                     printApp = Process.Start(new ProcessStartInfo("mono", "\"" + typeof(ReportViewerForm1).Assembly.Location + "\"") { UseShellExecute = false, RedirectStandardInput = true });
-                    byte[] json = Encoding.UTF8.GetBytes(message);
-                    printApp.StandardInput.BaseStream.Write(BitConverter.GetBytes(json.Length), 0, 4);
-                    printApp.StandardInput.BaseStream.Write(json, 0, json.Length);
-                    printApp.StandardInput.Close();
-                });
+                    byte[] input = messages.SelectMany(message => BitConverter.GetBytes(Encoding.UTF8.GetByteCount(message)).Concat(Encoding.UTF8.GetBytes(message))).ToArray();
+                    foreach (var part in new[] { (0, 2), (2, 18), (20, input.Length - 20) })
+                    {
+                        printApp.StandardInput.BaseStream.Write(input, part.Item1, part.Item2);
+                        printApp.StandardInput.BaseStream.Flush();
+                        Thread.Sleep(part.Item1 == 0 ? 3000 : 500);
+                    }
+                }, messages.Length);
             }
             finally
             {
@@ -78,10 +88,13 @@ namespace Tests
         [Fact]
         public void PrintSlipTempPrintsTheTemporarySlip()
         {
-            string text = PrintedByPrintApp("{\"command\":\"printsliptemp\",\"slipid\":\"1002\",\"terminalid\":\"T-18\",\"langid\":2,\"timezone\":1}");
+            string text = PrintedByPrintApp("{\"command\":\"printsliptemp\",\"slipid\":\"1002\",\"terminalid\":\"T-18\",\"langid\":2,\"timezone\":1}",
+                "{\"command\":\"printsliptemp\",\"slipid\":\"1001\",\"terminalid\":\"T-21\",\"langid\":2,\"timezone\":0}");
             Assert.Contains("TEMPORARY SLIP", text);
             Assert.Matches(@"Terminal\s+T-18", text);
             Assert.Matches(@"21:45\s+103\s+Torino\s+Genoa", text);
+            Assert.Matches(@"Terminal\s+T-21", text);
+            Assert.Matches(@"15:00\s+102\s+Sevilla", text);
         }
 
         [Fact]
@@ -96,7 +109,7 @@ namespace Tests
         [Fact]
         public void PrintPayOutPrintsTheTicketThatThePayOutServiceReturns()
         {
-            string text = PrintedByPrintApp("{\"command\":\"printpayout\",\"amount\":\"125.50\",\"token\":\"abc\",\"terminalid\":\"T-20\",\"username\":\"john doe\",\"currencyid\":\"1\",\"currencycode\":\"EUR\",\"parentbranchid\":\"7\",\"customerid\":42,\"langid\":2,\"timezone\":3}");
+            string text = PrintedByPrintApp("{\"command\":\"printpayout\",\"amount\":\"125.50\",\"token\":\"ab/c+d=\",\"terminalid\":\"T-20\",\"username\":\"john doe\",\"currencyid\":\"1\",\"currencycode\":\"EUR\",\"parentbranchid\":\"7\",\"customerid\":42,\"langid\":2,\"timezone\":3}");
             Assert.Contains("PAYOUT RECEIPT", text);
             Assert.Matches(@"Ticket No\s+\d+\s+Password\s+\d{6}", text);
             Assert.Matches(@"Amount\s+125\.50\s+EUR", text);
@@ -117,6 +130,17 @@ namespace Tests
             var lines = new SlipDetails2().GetSlipDetails2(1001, 2, 3, "101");
             Assert.Equal(new[] { "1", "Over" }, lines.Select(l => l.Outcomes));
             Assert.Equal(new[] { "22:00", "22:30" }, lines.Select(l => l.EventTime));
+            Assert.Throws<WebException>(() => new SlipDetails2().GetSlipDetails2(9999, 2, 3, "101"));
+        }
+
+        [Fact]
+        public void ServicesThatKeepFailingEndTheRetriesWithTheirError()
+        {
+            Assert.True(Task.Run(() =>
+            {
+                Assert.Throws<WebException>(() => new SlipDetails().GetSlipDetails(9999, 2, 3));
+                Assert.Throws<WebException>(() => new PayOuts().GetPayOut("1.00", "abc", "T-20", "john", "1", 2, "EUR", "main", 3, 42));
+            }).Wait(TimeSpan.FromSeconds(60)));
         }
 
         [Fact]
