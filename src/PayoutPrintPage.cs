@@ -8,7 +8,7 @@ namespace PrintApp
     /// </summary>
     public class PayoutPrintPage : Report
     {
-        public static SlipText slptxt2;
+        public static SlipText slipText;
 
         private PageHeaderSection pageHeaderSection1;
         private DetailSection detail;
@@ -23,12 +23,12 @@ namespace PrintApp
         public PayoutPrintPage()
         {
             InitializeComponent();
-            this.titleTextBox.Value = slptxt2.PayoutTitle;
-            this.ticketNumberTextBox.Value = slptxt2.TicketNumber;
-            this.ticketPasswordTextBox.Value = slptxt2.TicketPassword;
-            this.amountTextBox.Value = slptxt2.Amount;
-            this.dateTextBox.Value = slptxt2.Date;
-            this.branchTextBox.Value = slptxt2.Branch;
+            this.titleTextBox.Value = slipText.PayoutTitle;
+            this.ticketNumberTextBox.Value = slipText.TicketNumber;
+            this.ticketPasswordTextBox.Value = slipText.TicketPassword;
+            this.amountTextBox.Value = slipText.Amount;
+            this.dateTextBox.Value = slipText.Date;
+            this.branchTextBox.Value = slipText.Branch;
         }
 
         private void InitializeComponent()

@@ -26,13 +26,13 @@ namespace PrintApp
     public class ReportViewerForm1 : Form
     {
         /// <summary>
-        /// reportViewer11 serves both the slip and the temporary slip reports, reportViewer22 the
-        /// payout receipt, and reportViewer33 the testtable report. Each viewer only holds the
-        /// report source handed to the processor.
+        /// slipReportViewer serves both the slip and the temporary slip reports, payoutReportViewer
+        /// the payout receipt, and tableReportViewer the testtable report. Each viewer only holds
+        /// the report source handed to the processor.
         /// </summary>
-        Telerik.ReportViewer.WinForms.ReportViewer reportViewer11 = new Telerik.ReportViewer.WinForms.ReportViewer();
-        Telerik.ReportViewer.WinForms.ReportViewer reportViewer22 = new Telerik.ReportViewer.WinForms.ReportViewer();
-        Telerik.ReportViewer.WinForms.ReportViewer reportViewer33 = new Telerik.ReportViewer.WinForms.ReportViewer();
+        Telerik.ReportViewer.WinForms.ReportViewer slipReportViewer = new Telerik.ReportViewer.WinForms.ReportViewer();
+        Telerik.ReportViewer.WinForms.ReportViewer payoutReportViewer = new Telerik.ReportViewer.WinForms.ReportViewer();
+        Telerik.ReportViewer.WinForms.ReportViewer tableReportViewer = new Telerik.ReportViewer.WinForms.ReportViewer();
 
         /// <summary>
         /// Required designer variable.
@@ -69,9 +69,9 @@ namespace PrintApp
                     // A timezone of -1 sends a "printslip" to the temporary slip layout instead of
                     // the full slip layout.
                     if (timezone != -1)
-                        StartReport(slipid, langid.ToString(), timezone.ToString(), terminalid);
+                        StartSlipReport(slipid, langid.ToString(), timezone.ToString(), terminalid);
                     else
-                        StartReport4(slipid, langid.ToString(), timezone.ToString(), terminalid);
+                        StartSlipTempReport(slipid, langid.ToString(), timezone.ToString(), terminalid);
 
                 }
                 else if (com == "printpayout")
@@ -84,7 +84,7 @@ namespace PrintApp
                     string currencycode= obj["currencycode"].Value<string>();
                     string parentbranchid=obj["parentbranchid"].Value<string>(); ;
                     long customerid=obj["customerid"].Value<long>(); ;
-                    StartReport2(amount, token, terminalid, username, currencyid, langid, currencycode, parentbranchid, timezone, customerid);
+                    StartPayoutReport(amount, token, terminalid, username, currencyid, langid, currencycode, parentbranchid, timezone, customerid);
                 }
                 // This is a separate if rather than part of the else-if chain. It behaves the same
                 // only because the command strings are different.
@@ -95,7 +95,7 @@ namespace PrintApp
 
                         string terminalid = obj["terminalid"].Value<string>();
                        
-                        StartReport4(slipid, langid.ToString(), timezone.ToString(), terminalid);
+                        StartSlipTempReport(slipid, langid.ToString(), timezone.ToString(), terminalid);
                     
                 }
 
@@ -167,7 +167,7 @@ namespace PrintApp
         /// Prints the temporary slip (SlipTempPrint) on the default printer. The parameter names
         /// must match the ones the report declares.
         /// </summary>
-        public void StartReport4(string SlipId,string LangId,string TimeZone,string TerminalId)
+        public void StartSlipTempReport(string SlipId,string LangId,string TimeZone,string TerminalId)
         {
             TypeReportSource report = new TypeReportSource();
             report.TypeName = typeof(SlipTempPrint).AssemblyQualifiedName;
@@ -176,7 +176,7 @@ namespace PrintApp
             report.Parameters.Add(new Telerik.Reporting.Parameter("LangId", LangId));
             report.Parameters.Add(new Telerik.Reporting.Parameter("TimeZone", TimeZone));
             report.Parameters.Add(new Telerik.Reporting.Parameter("TerminalId", TerminalId));
-            reportViewer11.ReportSource = report;
+            slipReportViewer.ReportSource = report;
 
             // StandardPrintController prints without the "printing page" progress dialog that the
             // default controller shows. A new PrinterSettings means the system default printer.
@@ -184,14 +184,14 @@ namespace PrintApp
             PrinterSettings printerSettings = new PrinterSettings();
             PrintController ptPrintController = new System.Drawing.Printing.StandardPrintController();
             reportProcessor.PrintController = ptPrintController;
-            reportProcessor.PrintReport(this.reportViewer11.ReportSource, printerSettings);
+            reportProcessor.PrintReport(this.slipReportViewer.ReportSource, printerSettings);
         }
 
         /// <summary>
-        /// Prints the full bet slip (SlipPrintPage). It has the same parameter set as StartReport4,
-        /// and it is used when timezone is not -1.
+        /// Prints the full bet slip (SlipPrintPage). It has the same parameter set as
+        /// StartSlipTempReport, and it is used when timezone is not -1.
         /// </summary>
-        public void StartReport(string SlipId,string LangId,string TimeZone,string TerminalId)
+        public void StartSlipReport(string SlipId,string LangId,string TimeZone,string TerminalId)
         {
             TypeReportSource report = new TypeReportSource();
             report.TypeName = typeof(SlipPrintPage).AssemblyQualifiedName;
@@ -200,20 +200,20 @@ namespace PrintApp
             report.Parameters.Add(new Telerik.Reporting.Parameter("LangId", LangId));
             report.Parameters.Add(new Telerik.Reporting.Parameter("TimeZone", TimeZone));
             report.Parameters.Add(new Telerik.Reporting.Parameter("TerminalId", TerminalId));
-            reportViewer11.ReportSource = report;
+            slipReportViewer.ReportSource = report;
 
             ReportProcessor reportProcessor = new ReportProcessor();
             PrinterSettings printerSettings = new PrinterSettings();
             PrintController ptPrintController = new System.Drawing.Printing.StandardPrintController();
             reportProcessor.PrintController = ptPrintController;
-            reportProcessor.PrintReport(this.reportViewer11.ReportSource, printerSettings);
+            reportProcessor.PrintReport(this.slipReportViewer.ReportSource, printerSettings);
         }
 
         /// <summary>
         /// Prints the testtable report with no TerminalId parameter, using its own viewer,
-        /// reportViewer33.
+        /// tableReportViewer.
         /// </summary>
-        public void StartReport3(string SlipId, string LangId, string TimeZone)
+        public void StartTableReport(string SlipId, string LangId, string TimeZone)
         {
             TypeReportSource report = new TypeReportSource();
             report.TypeName = typeof(testtable).AssemblyQualifiedName;
@@ -221,20 +221,20 @@ namespace PrintApp
             report.Parameters.Add(new Telerik.Reporting.Parameter("SlipId", SlipId));
             report.Parameters.Add(new Telerik.Reporting.Parameter("LangId", LangId));
             report.Parameters.Add(new Telerik.Reporting.Parameter("TimeZone", TimeZone));
-            reportViewer33.ReportSource = report;
+            tableReportViewer.ReportSource = report;
 
             ReportProcessor reportProcessor = new ReportProcessor();
             PrinterSettings printerSettings = new PrinterSettings();
             PrintController ptPrintController = new System.Drawing.Printing.StandardPrintController();
             reportProcessor.PrintController = ptPrintController;
-            reportProcessor.PrintReport(this.reportViewer33.ReportSource, printerSettings);
+            reportProcessor.PrintReport(this.tableReportViewer.ReportSource, printerSettings);
         }
 
         /// <summary>
         /// Prints the payout receipt. LangId, TimeZone and CustomerId are passed as numbers, while
         /// the slip reports get LangId and TimeZone as strings.
         /// </summary>
-        public void StartReport2(string Amount,string Token, string TerminalId, string Username,string CurrencyId,int LangId, string CurrencyCode, string ParentBranchId, int TimeZone, long CustomerId)
+        public void StartPayoutReport(string Amount,string Token, string TerminalId, string Username,string CurrencyId,int LangId, string CurrencyCode, string ParentBranchId, int TimeZone, long CustomerId)
         {
             TypeReportSource report = new TypeReportSource();
             report.TypeName = typeof(PayoutPrintPage).AssemblyQualifiedName;
@@ -249,12 +249,12 @@ namespace PrintApp
             report.Parameters.Add(new Telerik.Reporting.Parameter("ParentBranchId", ParentBranchId));
             report.Parameters.Add(new Telerik.Reporting.Parameter("TimeZone", TimeZone));
             report.Parameters.Add(new Telerik.Reporting.Parameter("CustomerId", CustomerId));
-            reportViewer22.ReportSource = report;
+            payoutReportViewer.ReportSource = report;
             ReportProcessor reportProcessor = new ReportProcessor();
             PrinterSettings printerSettings = new PrinterSettings();
             PrintController ptPrintController = new System.Drawing.Printing.StandardPrintController();
             reportProcessor.PrintController = ptPrintController;
-            reportProcessor.PrintReport(this.reportViewer22.ReportSource, printerSettings);
+            reportProcessor.PrintReport(this.payoutReportViewer.ReportSource, printerSettings);
         }
 
         /// <summary>
@@ -265,23 +265,23 @@ namespace PrintApp
         {
             using (WebClient client = new WebClient())
             {
-                string resltstr = string.Empty;
+                string json = string.Empty;
                 client.Encoding= System.Text.Encoding.UTF8;
                 try
                 {
                     // A failed download throws its own error rather than leaving the reports a
                     // null SlipText.
-                    resltstr = client.DownloadString(ConfigurationManager.AppSettings["SlipTextUrl"]);
+                    json = client.DownloadString(ConfigurationManager.AppSettings["SlipTextUrl"]);
                 }
                 catch (Exception exc)
                 {
                     throw;
                 }
 
-                SlipText cs = JsonConvert.DeserializeObject<SlipText>(resltstr);
-                SlipPrintPage.slptxt = cs;
-                SlipTempPrint.slptxt = cs;
-                PayoutPrintPage.slptxt2 = cs;
+                SlipText slipText = JsonConvert.DeserializeObject<SlipText>(json);
+                SlipPrintPage.slipText = slipText;
+                SlipTempPrint.slipText = slipText;
+                PayoutPrintPage.slipText = slipText;
             }
         }
 
@@ -374,13 +374,13 @@ namespace PrintApp
         {
             using(WebClient client = new WebClient())
             {
-                string resltstr = string.Empty;
+                string json = string.Empty;
                 client.Encoding = System.Text.Encoding.UTF8;
                 try
                 {
                     // The URL is the SlipDetailUrl setting followed by LangId/SlipId/TimeZone, for
                     // example base + "2/123/3". The base therefore has to end with '/'.
-                    resltstr = client.DownloadString(ConfigurationManager.AppSettings["SlipDetailUrl"] + LangId.ToString()+"/"+ SlipId.ToString()+"/"+TimeZone.ToString());
+                    json = client.DownloadString(ConfigurationManager.AppSettings["SlipDetailUrl"] + LangId.ToString()+"/"+ SlipId.ToString()+"/"+TimeZone.ToString());
                 }
                 catch(Exception exc)
                 {
@@ -391,8 +391,8 @@ namespace PrintApp
                     {
                         try
                         {
-                            resltstr = client.DownloadString(ConfigurationManager.AppSettings["SlipDetailUrl"] + LangId.ToString() + "/" + SlipId.ToString() + "/" + TimeZone.ToString());
-                            if (resltstr != "")
+                            json = client.DownloadString(ConfigurationManager.AppSettings["SlipDetailUrl"] + LangId.ToString() + "/" + SlipId.ToString() + "/" + TimeZone.ToString());
+                            if (json != "")
                                 break;
                         }
                         catch(Exception exc1)
@@ -406,7 +406,7 @@ namespace PrintApp
                 }
 
                 // An empty body deserializes to null and is taken as a slip with no lines.
-                List <SlipDetail> tmp= JsonConvert.DeserializeObject<List<SlipDetail>>(resltstr) ?? new List<SlipDetail>();
+                List <SlipDetail> tmp= JsonConvert.DeserializeObject<List<SlipDetail>>(json) ?? new List<SlipDetail>();
                 // The second OrderBy replaces the first instead of adding to it. Because OrderBy
                 // is a stable sort, the rows end up ordered by EventDate, with EventTime as the
                 // tie-breaker.

@@ -48,13 +48,13 @@ namespace PrintApp
         {
             using (WebClient client = new WebClient())
             {
-                string resltstr = string.Empty;
+                string json = string.Empty;
                 client.Encoding = System.Text.Encoding.UTF8;
                 try
                 {
                     // This uses the same URL scheme as GetSlipDetails but makes one attempt with
                     // no retry. A failure throws its own error.
-                    resltstr = client.DownloadString(ConfigurationManager.AppSettings["SlipDetailUrl"] + LangId.ToString() + "/" + SlipId.ToString() + "/" + TimeZone.ToString());
+                    json = client.DownloadString(ConfigurationManager.AppSettings["SlipDetailUrl"] + LangId.ToString() + "/" + SlipId.ToString() + "/" + TimeZone.ToString());
                 }
                 catch (Exception exc)
                 {
@@ -62,7 +62,7 @@ namespace PrintApp
                 }
 
                 // An empty body deserializes to null and is taken as a slip with no lines.
-                List<SlipDetail2> tmp = JsonConvert.DeserializeObject<List<SlipDetail2>>(resltstr) ?? new List<SlipDetail2>();
+                List<SlipDetail2> tmp = JsonConvert.DeserializeObject<List<SlipDetail2>>(json) ?? new List<SlipDetail2>();
                 // Keeps only the lines whose MatchCode matches exactly. The order is by EventDate,
                 // then EventTime, because the last OrderBy becomes the primary key and the sort is
                 // stable.

@@ -9,7 +9,7 @@ namespace PrintApp
     /// </summary>
     public class SlipPrintPage : Report
     {
-        public static SlipText slptxt;
+        public static SlipText slipText;
 
         private PageHeaderSection pageHeaderSection1;
         private DetailSection detail;
@@ -18,7 +18,7 @@ namespace PrintApp
         private TextBox terminalTextBox;
         private ObjectDataSource objectDataSource1;
 
-        public SlipPrintPage() : this(slptxt, slptxt.SlipTitle)
+        public SlipPrintPage() : this(slipText, slipText.SlipTitle)
         {
         }
 

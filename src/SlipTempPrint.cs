@@ -6,9 +6,9 @@ namespace PrintApp
     /// </summary>
     public class SlipTempPrint : SlipPrintPage
     {
-        public static new SlipText slptxt;
+        public static new SlipText slipText;
 
-        public SlipTempPrint() : base(slptxt, slptxt.TempSlipTitle)
+        public SlipTempPrint() : base(slipText, slipText.TempSlipTitle)
         {
             this.Name = "SlipTempPrint";
         }

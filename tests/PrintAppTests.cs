@@ -117,9 +117,9 @@ namespace Tests
         }
 
         [Fact]
-        public void StartReport3PrintsTheSlipsLinesAsATable()
+        public void StartTableReportPrintsTheSlipsLinesAsATable()
         {
-            string text = Printed(() => new ReportViewerForm1().StartReport3("1001", "2", "0"));
+            string text = Printed(() => new ReportViewerForm1().StartTableReport("1001", "2", "0"));
             Assert.Matches(@"102\s+Sevilla\s+Valencia\s+X\s+3\.20", text);
             Assert.Matches(@"101\s+Arsenal\s+Chelsea\s+Over\s+1\.85", text);
         }
