@@ -33,9 +33,8 @@ namespace PrintApp
                 {
                     // Retries once a second until a request succeeds, and throws the tenth
                     // retry's error.
-                    bool isTry = true;
                     int tries = 0;
-                    while (isTry)
+                    while (true)
                     {
                         try
                         {
@@ -54,8 +53,7 @@ namespace PrintApp
                     }
                 }
                 // Throws if the response is not valid JSON for a PayOut.
-                var s = JsonConvert.DeserializeObject<List<PayOut>>(json);
-                return s;
+                return JsonConvert.DeserializeObject<List<PayOut>>(json);
             }
         }
         #endregion

@@ -11,7 +11,6 @@ using System.Net;
 using System.Configuration;
 using System.Drawing;
 using System.Drawing.Printing;
-using static PrintApp.ReportViewerForm1;
 using System.Timers;
 using System.Threading;
 using System.Collections.Generic;
@@ -82,8 +81,8 @@ namespace PrintApp
                     string username= obj["username"].Value<string>();
                     string currencyid= obj["currencyid"].Value<string>();
                     string currencycode= obj["currencycode"].Value<string>();
-                    string parentbranchid=obj["parentbranchid"].Value<string>(); ;
-                    long customerid=obj["customerid"].Value<long>(); ;
+                    string parentbranchid=obj["parentbranchid"].Value<string>();
+                    long customerid=obj["customerid"].Value<long>();
                     StartPayoutReport(amount, token, terminalid, username, currencyid, langid, currencycode, parentbranchid, timezone, customerid);
                 }
                 // This is a separate if rather than part of the else-if chain. It behaves the same
@@ -132,9 +131,7 @@ namespace PrintApp
 
         public PrintMessage ProcessMessage(JObject data)
         {
-            PrintMessage msg = data.ToObject<PrintMessage>();
-
-            return msg;
+            return data.ToObject<PrintMessage>();
 
         }
         /// <summary>
@@ -182,8 +179,7 @@ namespace PrintApp
             // default controller shows. A new PrinterSettings means the system default printer.
             ReportProcessor reportProcessor = new ReportProcessor();
             PrinterSettings printerSettings = new PrinterSettings();
-            PrintController ptPrintController = new System.Drawing.Printing.StandardPrintController();
-            reportProcessor.PrintController = ptPrintController;
+            reportProcessor.PrintController = new StandardPrintController();
             reportProcessor.PrintReport(this.slipReportViewer.ReportSource, printerSettings);
         }
 
@@ -204,8 +200,7 @@ namespace PrintApp
 
             ReportProcessor reportProcessor = new ReportProcessor();
             PrinterSettings printerSettings = new PrinterSettings();
-            PrintController ptPrintController = new System.Drawing.Printing.StandardPrintController();
-            reportProcessor.PrintController = ptPrintController;
+            reportProcessor.PrintController = new StandardPrintController();
             reportProcessor.PrintReport(this.slipReportViewer.ReportSource, printerSettings);
         }
 
@@ -225,8 +220,7 @@ namespace PrintApp
 
             ReportProcessor reportProcessor = new ReportProcessor();
             PrinterSettings printerSettings = new PrinterSettings();
-            PrintController ptPrintController = new System.Drawing.Printing.StandardPrintController();
-            reportProcessor.PrintController = ptPrintController;
+            reportProcessor.PrintController = new StandardPrintController();
             reportProcessor.PrintReport(this.tableReportViewer.ReportSource, printerSettings);
         }
 
@@ -252,8 +246,7 @@ namespace PrintApp
             payoutReportViewer.ReportSource = report;
             ReportProcessor reportProcessor = new ReportProcessor();
             PrinterSettings printerSettings = new PrinterSettings();
-            PrintController ptPrintController = new System.Drawing.Printing.StandardPrintController();
-            reportProcessor.PrintController = ptPrintController;
+            reportProcessor.PrintController = new StandardPrintController();
             reportProcessor.PrintReport(this.payoutReportViewer.ReportSource, printerSettings);
         }
 
