@@ -22,12 +22,14 @@ namespace PrintApp
             {
                 string json = string.Empty;
                 wc.Encoding = Encoding.UTF8;
+                // The text values are escaped so that a '/', '?', '#' or space stays inside its
+                // path segment.
+                string url = ConfigurationManager.AppSettings["PayOutPrint"] + Uri.EscapeDataString(Amount) + "/" + Uri.EscapeDataString(Token) + "/" + Uri.EscapeDataString(TerminalId) + "/" + Uri.EscapeDataString(Username) + "/" + Uri.EscapeDataString(CurrencyId) + "/" + LangId + "/" + Uri.EscapeDataString(CurrencyCode) + "/" + Uri.EscapeDataString(ParentBranchId) + "/" + TimeZone + "/" + CustomerId;
                 try
                 {
                     // The service returns a single object, so wrapping it in brackets lets it
-                    // deserialize as a one-item list for the report data source. The text values
-                    // are escaped so that a '/', '?', '#' or space stays inside its path segment.
-                    json = "[" + wc.DownloadString(ConfigurationManager.AppSettings["PayOutPrint"] + Uri.EscapeDataString(Amount) + "/" + Uri.EscapeDataString(Token) + "/" + Uri.EscapeDataString(TerminalId) + "/" + Uri.EscapeDataString(Username) + "/" + Uri.EscapeDataString(CurrencyId) + "/" + LangId + "/" + Uri.EscapeDataString(CurrencyCode) + "/" + Uri.EscapeDataString(ParentBranchId) + "/" + TimeZone + "/" + CustomerId) + "]";
+                    // deserialize as a one-item list for the report data source.
+                    json = "[" + wc.DownloadString(url) + "]";
                 }
                 catch (Exception ex)
                 {
@@ -38,7 +40,7 @@ namespace PrintApp
                     {
                         try
                         {
-                            json = "[" + wc.DownloadString(ConfigurationManager.AppSettings["PayOutPrint"] + Uri.EscapeDataString(Amount) + "/" + Uri.EscapeDataString(Token) + "/" + Uri.EscapeDataString(TerminalId) + "/" + Uri.EscapeDataString(Username) + "/" + Uri.EscapeDataString(CurrencyId) + "/" + LangId + "/" + Uri.EscapeDataString(CurrencyCode) + "/" + Uri.EscapeDataString(ParentBranchId) + "/" + TimeZone + "/" + CustomerId) + "]";
+                            json = "[" + wc.DownloadString(url) + "]";
                             // Always true after a successful call because of the added brackets,
                             // so any completed download ends the loop.
                             if (json != "")
